@@ -154,11 +154,11 @@ namespace g1client {
     }
 
     /// <summary>
-    /// Deserialize a message from a network stream.
+    /// Deserialize a message from a stream.
     /// </summary>
     /// <param name="networkStream">network stream to be read</param>
     /// <returns>a deserialized message</returns>
-    public Message GetMessage(NetworkStream networkStream) {
+    public Message GetMessage(Stream networkStream) {
 		try {
 			Message returnMessage = new Message();
 			returnMessage.PutOptions(DeserializeHashtable(networkStream));
@@ -174,19 +174,18 @@ namespace g1client {
     }
 
     /// <summary>
-    /// Need to turn this into a message, after reading input bytes.
-    /// This is a non-interative way to read from a TCP stream.
+    /// Deserialize a message from bytes, with the same code that reads a stream.
     /// </summary>
     /// <param name="bytes">bytes representation to be read</param>
     /// <returns>a deserialized message</returns>
     public Message GetMessage(byte[] bytes) {
-      return null;
+      return GetMessage(new MemoryStream(bytes));
     }
     
     /// <summary>
     /// Deserialize a hashtable.
     /// </summary>
-    private Hashtable DeserializeHashtable(NetworkStream networkStream) {
+    private Hashtable DeserializeHashtable(Stream networkStream) {
 		try 
 		{
 			//we read the number of entries
@@ -213,7 +212,7 @@ namespace g1client {
     /// <summary>
     /// Deserialize a (possibly null) string.
     /// </summary>
-	private String DeserializeString(NetworkStream networkStream) {
+	private String DeserializeString(Stream networkStream) {
       try {
 			String str = UtilForReadAndWrite.ReadUTF(networkStream);
 			if(str.Equals("")) {
@@ -234,7 +233,7 @@ namespace g1client {
 	/// <param name="parentRow">for the parent row</param>
 	/// <param name="networkStream">network stream to be read</param>
 	/// <param name="dataTableNode">node in the tree that the children get put in.</param>
-	private void DeserializeChildren(DataRow parentRow, NetworkStream networkStream, EnhancedDataTable dataTableNode) {
+	private void DeserializeChildren(DataRow parentRow, Stream networkStream, EnhancedDataTable dataTableNode) {
 	  int numberOfChildrenTables = UtilForReadAndWrite.ReadInt(networkStream,UTF8Serializer.INT_SIZE);
 		if (numberOfChildrenTables > 0) {
 
@@ -251,7 +250,7 @@ namespace g1client {
     /// <summary>
     /// Deserialize an enhanced data table.
     /// </summary>
-    private void DeserializeEnhancedDataTable(EnhancedDataTable enhancedDataTable, NetworkStream networkStream) {
+    private void DeserializeEnhancedDataTable(EnhancedDataTable enhancedDataTable, Stream networkStream) {
       try {
 	
 			int columnCount = UtilForReadAndWrite.ReadInt(networkStream,UTF8Serializer.INT_SIZE);

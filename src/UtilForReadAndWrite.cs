@@ -70,7 +70,7 @@ namespace g1client
 		}
 
 		//read a number of bytes from a input stream
-		public static int ReadInt(NetworkStream networkStream, int nLen)  
+		public static int ReadInt(Stream networkStream, int nLen)  
 		{
 			int[] v = new int[nLen];
 			int oredv = 0xff;
@@ -94,7 +94,7 @@ namespace g1client
 		}
 
 		//read an UTF string from input stream
-		public static string ReadUTF(NetworkStream networkStream) 
+		public static string ReadUTF(Stream networkStream) 
 		{
 			int nStrLen = ReadInt(networkStream,2);
 			byte[] byteArray = new byte[nStrLen];
@@ -109,9 +109,9 @@ namespace g1client
 		}
 
     /// <summary>
-    /// Reads one byte from a network stream.
+    /// Reads one byte from a stream.
     /// </summary>
-		private static byte ReadByteFromSocket(NetworkStream networkStream) 
+		private static byte ReadByteFromSocket(Stream networkStream) 
 		{ 
 			long nLongTimeout=(long)(System.Environment.TickCount + 10000);
 			byte[] byteArray = new byte [1];
