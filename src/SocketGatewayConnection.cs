@@ -111,20 +111,29 @@ namespace g1client
 					
 
 					socket = new TcpClient(serverHost, serverPort);
-					socket.ReceiveTimeout = timeoutMS;
-					LingerOption lingerOption = new LingerOption(true,0);
-					socket.LingerState  = lingerOption;
+					try
+					{
+						socket.ReceiveTimeout = timeoutMS;
+						LingerOption lingerOption = new LingerOption(true,0);
+						socket.LingerState  = lingerOption;
+						
+						networkStream = socket.GetStream(); 
 					
-					networkStream = socket.GetStream(); 
-				
-					//we send the header
-					SendHeader(accountID,password);	
+						//we send the header
+						SendHeader(accountID,password);	
 
-					//we check if we are ok with server
-                    if (!CheckOK())
-                    {
-                        throw new MessageProcessingException("Connection error: " + error);
-                    }
+						//we check if we are ok with server
+						if (!CheckOK())
+						{
+							throw new MessageProcessingException("Connection error: " + error);
+						}
+					}
+					catch
+					{
+						//a refused or failed header leaves no socket open
+						socket.Close();
+						throw;
+					}
 					
 				}						
 				catch (IOException ioException)

@@ -35,6 +35,11 @@ namespace g1client
 			}
 			UTF8Encoding converter = new UTF8Encoding();
 			byte[] strBytes =converter.GetBytes(str);
+			//the length prefix holds at most 65535 bytes
+			if (strBytes.Length > 0xffff)
+			{
+				throw new SerializationException("String too long to write: " + strBytes.Length + " bytes");
+			}
 			
 			Int16 strBytesLength =(Int16) strBytes.Length;
 			byte[] strBytesLengthBytes =  new byte[2];
@@ -113,13 +118,13 @@ namespace g1client
     /// </summary>
 		private static byte ReadByteFromSocket(Stream networkStream) 
 		{ 
-			long nLongTimeout=(long)(System.Environment.TickCount + 10000);
+			long nLongTimeout=System.Environment.TickCount64 + 10000;
 			byte[] byteArray = new byte [1];
 			int nReadCount = 0;
 			do 
 			{
 				nReadCount = networkStream.Read(byteArray,0,1);
-			} while ( (nReadCount != 1) && ( (nLongTimeout - System.Environment.TickCount) > 0) );
+			} while ( (nReadCount != 1) && ( (nLongTimeout - System.Environment.TickCount64) > 0) );
 			if (1!=nReadCount) 
 			{
 				throw new Exception("Error occured in ReadByteFromSocket, no data in after 10 seconds. ");
