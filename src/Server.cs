@@ -38,11 +38,11 @@ namespace g1client
 				case "HTTP":
 				case "HTTPS":
 					gatewayConnection = new HttpGatewayConnection();
-					((HttpGatewayConnection)gatewayConnection).setProtocol(connectionType);   
+					gatewayConnection.setProtocol(connectionType);   
 					break;
 				case null:
 					gatewayConnection = new HttpGatewayConnection();
-					((HttpGatewayConnection)gatewayConnection).setProtocol("HTTP");    
+					gatewayConnection.setProtocol("HTTP");    
 					break;
 				default:
 					throw new Exception("Not support connection type:"+connectionType);
@@ -75,7 +75,7 @@ namespace g1client
 			if (gatewayConnection == null) {
 				throw new Exception("Failed to get Service");
 			}
-			return new RemoteService((MessageProcessor)gatewayConnection, serviceName);
+			return new RemoteService(gatewayConnection, serviceName);
 		}
 
 				

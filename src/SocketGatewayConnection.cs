@@ -138,11 +138,11 @@ namespace g1client
 				}						
 				catch (IOException ioException)
 				{
-					throw new MessageProcessingException(ioException.Message.ToString());
+					throw new MessageProcessingException(ioException.Message);
 				}
 				catch (MessagePackagingException messagingException)
 				{
-					throw new MessageProcessingException(messagingException.Message.ToString());
+					throw new MessageProcessingException(messagingException.Message);
 				}
 			}
       /// <summary>
@@ -276,7 +276,7 @@ namespace g1client
 				}
 				catch (IOException ioException)
 				{
-					throw (new MessageProcessingException(ioException.Message.ToString()));
+					throw (new MessageProcessingException(ioException.Message));
 				}
             
 			}
@@ -309,7 +309,7 @@ namespace g1client
 				}
 				catch (IOException ioException)
 				{
-					throw (new MessageProcessingException(ioException.Message.ToString()));
+					throw (new MessageProcessingException(ioException.Message));
 				}
 			}
 
@@ -334,7 +334,7 @@ namespace g1client
 				}
 				catch(IOException ioException)
 				{
-					throw (new MessageProcessingException(ioException.Message.ToString()));
+					throw (new MessageProcessingException(ioException.Message));
 				}
 			}
 

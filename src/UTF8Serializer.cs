@@ -71,7 +71,7 @@ namespace g1client {
 	  return Bytes;
 			
 	} catch (Exception e) {
-		throw(new SerializationException(e.Message.ToString()));
+		throw(new SerializationException(e.Message));
 	  }
       }
     }
@@ -147,7 +147,7 @@ namespace g1client {
 
       foreach (DataRow row in enhancedDataTable.Rows) {
 	for (int j=0; j<enhancedDataTable.Columns.Count; j++) {
-			UtilForReadAndWrite.WriteUTF((String)row[j].ToString(),binWriter);
+			UtilForReadAndWrite.WriteUTF(row[j].ToString(),binWriter);
 		}
 	if (serializeChildren) SerializeChildren(row, binWriter, enhancedDataTable);
       }
@@ -168,7 +168,7 @@ namespace g1client {
 			return returnMessage;			
 		
 		} catch (IOException ioException) {
-			throw (new MessageProcessingException(ioException.Message.ToString()));
+			throw (new MessageProcessingException(ioException.Message));
 		}
       
     }
@@ -205,7 +205,7 @@ namespace g1client {
 			}
 		} catch (System.IO.IOException timeoutException) {
 			//if there is an io exception meaning no data was sent from the server
-			throw new MessageProcessingException(timeoutException.Message.ToString()+" Client timeout");
+			throw new MessageProcessingException(timeoutException.Message+" Client timeout");
 		}
 	}
 
@@ -222,7 +222,7 @@ namespace g1client {
 			}
 		}
 		catch(IOException ioException) {
-			throw(new MessageProcessingException(ioException.Message.ToString()));
+			throw(new MessageProcessingException(ioException.Message));
 		}
     }
 
@@ -278,7 +278,7 @@ namespace g1client {
 			}
 		}
 		catch (IOException ioException) {
-			throw (new MessageProcessingException(ioException.Message.ToString()));
+			throw (new MessageProcessingException(ioException.Message));
 		}
     }
 

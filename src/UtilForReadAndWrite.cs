@@ -57,7 +57,7 @@ namespace g1client
 			int oredv = 0xff;
 			for (int i = 0; i < len; i++) 
 			{
-				v[i] = (int) bytes[i];
+				v[i] = bytes[i];
 				oredv |= v[i];
 			}
 			if (oredv < 0) 
