@@ -36,8 +36,7 @@ namespace g1client
 
       message.PutContext("service.name", serviceName);
 
-      Message response = target.Process(message);
-      return response;
+      return target.Process(message);
     }
   }
 }

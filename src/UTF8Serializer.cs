@@ -257,9 +257,6 @@ namespace g1client {
 
 			for(int i=0;i<columnCount;i++) {
 				String colName = UtilForReadAndWrite.ReadUTF(networkStream);
-				DataColumn tempCol = new DataColumn();
-				tempCol.DataType = System.Type.GetType("System.String");
-				tempCol.ColumnName = colName;
 				enhancedDataTable.Columns.Add(colName);
 			}
 

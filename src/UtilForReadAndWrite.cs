@@ -109,8 +109,7 @@ namespace g1client
 			}
 			UTF8Encoding converter = new UTF8Encoding();
 			char[] charArray =converter.GetChars(byteArray,0,nStrLen);        
-			string ret = new String(charArray);
-			return ret;
+			return new String(charArray);
 		}
 
     /// <summary>

@@ -23,8 +23,7 @@ namespace g1client {
 			try {
 				XmlDocument serializeDoc = new XmlDocument();
 			
-				XmlDeclaration xmldecl;
-				xmldecl = serializeDoc.CreateXmlDeclaration("1.0","UTF-8","yes");  
+				XmlDeclaration xmldecl = serializeDoc.CreateXmlDeclaration("1.0","UTF-8","yes");  
 				serializeDoc.AppendChild(xmldecl);	
 				XmlElement messageRoot = serializeDoc.CreateElement(MESSAGE);
 				serializeDoc.AppendChild(messageRoot);
@@ -42,9 +41,7 @@ namespace g1client {
 			
 				//convert string to bytes for sending it over the wire
 				UTF8Encoding utf8 = new System.Text.UTF8Encoding();
-				byte[] buffer = utf8.GetBytes(serializedDataString);
-			 
-				return buffer;
+				return utf8.GetBytes(serializedDataString);
       
 			} catch (Exception e) {
 				throw(new SerializationException(e.ToString()));
@@ -69,7 +66,6 @@ namespace g1client {
 
 	Message returnMessage = new Message();
 	PropertySetSerializer psSerializer = new PropertySetSerializer();
-	psSerializer.Read(propertySetNode, returnMessage);
 	psSerializer.Read(propertySetNode, returnMessage);
 
 	XmlElement dataSetNode = (XmlElement) doc.SelectSingleNode("/message/dataset");
