@@ -32,7 +32,7 @@ namespace g1client
 		{
 			String connectionType = (String) connectProperty[CONNECTION_TYPE];
 			switch (connectionType) {
-				case "SOCKET":
+				case SocketProtocol.SOCKET:
 					gatewayConnection = new SocketGatewayConnection();
 					break;
 				case "HTTP":

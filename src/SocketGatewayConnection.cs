@@ -77,12 +77,12 @@ namespace g1client
 			/// <summary>
 			/// the serialization type.
 			/// </summary>
-			private string serialization="utf-8";
+			private string serialization=SocketProtocol.UTF8_SERIALIZATION;
 
 			/// <summary>
 			/// the encoding type.
 			/// </summary>
-			private string encoding="clear";
+			private string encoding=SocketProtocol.CLEAR_ENCODING;
 
 
 			private MessagePackager messagePackager = null;
@@ -172,7 +172,7 @@ namespace g1client
 				if (config != null)
 				{
 					serverHost=GetConfigValue((string) config[HOST], DEFAULT_SERVER_HOST);
-					serverPort= Int32.Parse(GetConfigValue((string) config[PORT],"10119"));
+					serverPort= Int32.Parse(GetConfigValue((string) config[PORT],SocketProtocol.DEFAULT_PORT));
 					relativeURL=GetConfigValue((string) config[PATH], DEFAULT_SERVER_PATH);
 					accountID=GetConfigValue((string) config[ACCOUNT_ID],null);
 					password=GetConfigValue((string) config[ACCOUNT_PASSWORD],null);
@@ -289,7 +289,7 @@ namespace g1client
 			{
 				try
 				{           
-					message.PutContext("account.id", accountID);
+					message.PutContext(ACCOUNT_ID, accountID);
 					message.PutContext(ACCOUNT_PASSWORD, password);
 
 					//get the serialized bytes from the client's message
