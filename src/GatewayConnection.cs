@@ -14,7 +14,7 @@ namespace g1client
 		/// </summary>
 		void Disconnect() ;
 		
-		void setProtocol(String proptocol);
+		void setProtocol(String protocol);
 
 		String getProtocol();
 
